@@ -23,6 +23,7 @@ using SoltaVo.Windows.Framework.DeviceListener;
 using System.Timers;
 using System.Resources;
 using SoltaVo.Windows.Framework.HostController;
+using DownloadUnity = SoltaVo.Windows.Framework.Download.DownloadUnity;
 
 namespace MitaTo
 {
