@@ -127,6 +127,7 @@ namespace MitaTo
             this.MouseLeftButtonDown += new MouseButtonEventHandler(MainWindow_MouseLeftButtonDown);
 
             this.BtnExitClick += new EventHandler(MainWindow_BtnExitClick);
+            this.Closing += new System.ComponentModel.CancelEventHandler(MainWindow_Closing);
             this.BtnMinClick += new EventHandler(MainWindow_BtnMinClick);
             this.BtnMaxClick += new EventHandler(MainWindow_BtnMaxClick);
             this.BtnNormalClick += new EventHandler(MainWindow_BtnNormalClick);
@@ -536,6 +537,19 @@ namespace MitaTo
             else
             {
                 this.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// A close the system asks for (Alt+F4, the taskbar's Close) takes the exit button's path:
+        /// its warnings, then Dispose, which ends the process. Once Dispose has begun, a close goes through.
+        /// </summary>
+        private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!this.isDisposing)
+            {
+                e.Cancel = true;
+                this.MainWindow_BtnExitClick(this, EventArgs.Empty);
             }
         }
 
