@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using SoltaVo.Windows.Framework.DeviceListener.AdbAdptor;
 using Xunit;
 
@@ -7,13 +9,26 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
     {
         private const string DfHeader = "\"Filesystem  Size  Used  Free  Blksize\"";
 
+        /// <summary>
+        /// Fractional sizes read the same on a machine whose locale writes a decimal comma.
+        /// </summary>
         [Fact]
         public void D2_SizesInKMAndGFromDfOfBothStorages()
         {
             Stubs.UsePhone("\"serial\": \"D2SERIAL\", \"environment\": {\"EXTERNAL_STORAGE\": \"/storage/emulated/0\"}, \"df\": [" + DfHeader + ", "
-                + "\"/storage/emulated/0  2G  512M  1536m  4096\", \"/storage/sdcard1  1048576k  0  1g  32768\"]");
+                + "\"/storage/emulated/0  2G  512M  1.5g  4096\", \"/storage/sdcard1  1048576k  0  1g  32768\"]");
 
-            StorageInfo storage = Storage.GetStorageInfo();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            StorageInfo storage;
+            try
+            {
+                storage = Storage.GetStorageInfo();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             Assert.Equal("/storage/emulated/0", storage.InternalStoragePath);
             Assert.Equal(new float[] { 2147483648f, 536870912f, 1610612736f }, new[] { storage.InternalStorageTotal, storage.InternalStorageUsed, storage.InternalStorageFree });

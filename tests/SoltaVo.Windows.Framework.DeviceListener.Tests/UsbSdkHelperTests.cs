@@ -55,6 +55,19 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
                 Assert.True(initializeFinish);
                 Assert.Equal(new[] { "K900", "clovertrail", "D1SERIAL", "867530900000001" }, new[] { device.ModelName, device.HWCode, device.MobileSN, device.IMEI });
 
+                // A status while the device stays online leaves its check finished.
+                writer.WriteLine("11037 {}");
+                Assert.Equal(DeviceStatus.ConnectingDevice, Next(events).Status);
+                Assert.Same(device, watcher.GetExistsDevice(ref initializeFinish));
+                Assert.True(initializeFinish);
+
+                // A second phone online during the first one's IMEI check: each check reports its own device.
+                writer.WriteLine("11068 {}");
+                writer.WriteLine("11068 {}");
+                DeviceEventArgs first = Next(events), second = Next(events);
+                Assert.Equal(new[] { DeviceStatus.DeviceOnLine, DeviceStatus.DeviceOnLine }, new[] { first.Status, second.Status });
+                Assert.NotSame(first.Device, second.Device);
+
                 writer.WriteLine("11042 {}");
             }
 

@@ -96,8 +96,8 @@ namespace SoltaVo.Windows.Framework.DeviceListener.AdbAdptor
             try
             {
                 // Text with no digits, such as "-", makes Parse throw, and the size then counts as
-                // 0.
-                fNumeric = float.Parse(strNumric);
+                // 0. df prints a dot as the decimal point whatever this machine's locale.
+                fNumeric = float.Parse(strNumric, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {

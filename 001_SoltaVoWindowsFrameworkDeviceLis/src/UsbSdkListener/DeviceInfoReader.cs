@@ -140,12 +140,13 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
         /// </summary>
         public void Exit()
         {
-            // Disconnect is skipped when the socket is not connected, but the service stop is
-            // always sent.
+            // Disconnect is skipped when the socket is not connected, but the socket is always
+            // closed and the service stop always sent.
             if (m_ClientSocket.Connected == true)
             {
                 m_ClientSocket.Disconnect(false);
             }
+            m_ClientSocket.Close();
 
             adbDevice.StopDeviceInfoReaderService(port);
         }
@@ -169,12 +170,10 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                     StringBuilder sb = new StringBuilder();
                     do
                     {
-                        // A read shorter than BUFFSIZE ends the message. A read of exactly 1024
-                        // bytes waits for more, and 0 means the peer closed.
+                        // The message ends when the peer closes (a read of 0); a short read may
+                        // be only its first TCP segment.
                         offset = m_ClientSocket.Receive(bytes, BUFFSIZE, SocketFlags.None);
                         sb.Append(Encoding.UTF8.GetString(bytes, 0, offset));
-                        if (offset < BUFFSIZE)
-                            break;
                     }
                     while (offset > 0);
 

@@ -67,10 +67,12 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                 if (arrResoult.Length == 5 && arrResoult[1].EndsWith(strFind) && arrResoult[4] != "0")
                 {
                     pid = arrResoult[4];
+                    p.Dispose();
                     return true;
                 }
             }
 
+            p.Dispose();
             return false;
         }
 

@@ -363,9 +363,10 @@ namespace SoltaVo.Windows.Framework.DeviceListener.usbsdk
                 LogHelper.LogInstance.Error("SoltaVo.Windows.Framework.DeviceListener.usbsdk.usb_sdk_event_callback: Convert device_info To JObject Failed", ex);
             }
 
-            // Cleared on every command, not just offline, so GetExistsDevice reports unfinished
-            // until a later online thread sets it again.
-            initializeFinish = false;
+            // Cleared when a device comes online or goes offline, so GetExistsDevice reports
+            // unfinished until the online thread has ended its IMEI check.
+            if (command == WM_DEVICE_ONLINE || command == WM_DEVICE_OFFLINE)
+                initializeFinish = false;
             switch (command)
             {
                 case WM_DRIVER_DOWNLOADING:
@@ -531,12 +532,15 @@ namespace SoltaVo.Windows.Framework.DeviceListener.usbsdk
                     m_adbdevice.TakeSnapShot();
                     device.Initialize(ref m_adbdevice.Properties);
                     // CheckIMEI may start the phone app and wait, so it runs off the callback
-                    // thread; the online event fires only after it ends.
+                    // thread; the online event fires only after it ends. The thread keeps its own
+                    // device, since a later offline or online command nulls or replaces the fields.
+                    AndroidDevice onlineDevice = device;
+                    AdbDevice onlineAdbDevice = m_adbdevice;
                     onlinethread = new Thread(() =>
                     {
-                        CheckIMEI(ref device, m_adbdevice);
+                        CheckIMEI(ref onlineDevice, onlineAdbDevice);
                         initializeFinish = true;
-                        FireDevicestatusChanged(new DeviceEventArgs(DeviceStatus.DeviceOnLine, device));
+                        FireDevicestatusChanged(new DeviceEventArgs(DeviceStatus.DeviceOnLine, onlineDevice));
                     });
                     // Background so a pending IMEI read does not keep the process alive on exit.
                     onlinethread.IsBackground = true;
