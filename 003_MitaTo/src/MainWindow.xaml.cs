@@ -288,6 +288,8 @@ namespace MitaTo
         {
             if (!this.manualTrigger)
                 return;
+            // One check answers one menu request, whatever its result.
+            this.manualTrigger = false;
             switch (status)
             {
                 case CheckVersionStatus.new_version:
@@ -328,7 +330,7 @@ namespace MitaTo
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (msgCheckToolVersionCarsh != null && msgCheckToolVersionCarsh.IsActive)
+                    if (msgCheckToolVersionCarsh != null)
                     {
                         msgCheckToolVersionCarsh.Close();
                     }
@@ -616,10 +618,12 @@ namespace MitaTo
         private void CheckToolVision()
         {
             // BeginInvoke lets CheckVersion be called before the modal wait dialog starts its
-            // loop; the status handler closes that dialog.
+            // loop; the status handler closes that dialog, and once closed it is not shown.
+            bool waitClosed = false;
+            msgCheckToolVersionCarsh.Closed += (s, e) => waitClosed = true;
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (msgCheckToolVersionCarsh != null && !msgCheckToolVersionCarsh.IsActive)
+                if (msgCheckToolVersionCarsh != null && !msgCheckToolVersionCarsh.IsActive && !waitClosed)
                 {
                     msgCheckToolVersionCarsh.ShowDialog();
                 }

@@ -70,7 +70,7 @@ namespace MitaTo
           private void BtnInstall_ButtonClick(object sender, EventArgs e)
           {
                // Marks a plug-in update as in progress before the previous plug-in is closed and
-               // the install starts.
+               // the install starts; cleared again when no install can start.
                ApplcationClass.IsUpdatingPlug = true;
                if (null != TargetPlugInPanelModel)
                {
@@ -85,7 +85,12 @@ namespace MitaTo
                     else
                     {
                          LogHelper.LogInstance.Error("PlugInsUpdate_InstallTip.BtnInstall_ButtonClick  < UpdateManager.Instance.FindPluginVersionModelByPluginInfo> Result is null");
+                         ApplcationClass.IsUpdatingPlug = false;
                     }
+               }
+               else
+               {
+                    ApplcationClass.IsUpdatingPlug = false;
                }
           }
 
@@ -130,13 +135,12 @@ namespace MitaTo
 
           private void BtnCancel_ButtonClick(object sender, EventArgs e)
           {
-               // Both TargetPlugInPanelModel and the current selection must be non-null here;
-               // neither is checked.
+               // TargetPlugInPanelModel must be non-null here; it is not checked.
                TargetPlugInPanelModel.IsHasNewViserion = false;
                //改变界面样式
                ApplcationClass.AddFreamElementToUI();
                //插件更新已经取消
-               ApplcationClass.PlugInPanelModelCurrentSelected.IsCancelUpdate = true;
+               TargetPlugInPanelModel.IsCancelUpdate = true;
           }
      }
 }

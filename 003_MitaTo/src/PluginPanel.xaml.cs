@@ -344,6 +344,7 @@ namespace MitaTo
                 switch (e.Status)
                 {
                     case ServiceInstallStatus.Failed:
+                        ApplcationClass.SetContentPresenterPlugin(new PlugInsUpdate_Result() { UCResultType = PlugInsUpdate_Result.ResultType.Fail });
                         ApplcationClass.IsUpdatingPlug = false;
                         break;
                     case ServiceInstallStatus.FailedSizeNotEnough:

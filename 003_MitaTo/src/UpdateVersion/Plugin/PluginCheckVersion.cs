@@ -97,12 +97,10 @@ namespace MitaTo.UpdateVersion.Plugin
         public void Check()
         {
             //请求服务器进行版本验证
-            if (!CheckToolVersionIsRunning)
+            // Tested and set in one step, so CheckToolVersionIsRunning reports true for the whole
+            // check and a second caller returns; always cleared in finally, even after a failure.
+            if (Interlocked.CompareExchange(ref m_CheckToolVersionLocker, 1, 0) == 0)
             {
-                // Set here so CheckToolVersionIsRunning reports true for the whole check, and
-                // always cleared in finally, even after a failure.
-                Interlocked.Exchange(ref m_CheckToolVersionLocker, 1);
-
                 try
                 {
                     // The result is cast to List<PluginVersionModel>. Any other type throws and is
@@ -308,9 +306,10 @@ namespace MitaTo.UpdateVersion.Plugin
         /// <param name="pluginInfo"></param>
         public void UpdateDataAfterInstallSuccess(PluginInfo pluginInfo)
         {
-            // Both lookups ignore case, unlike the intersect and merge in Check.
+            // Both lookups ignore case, unlike the intersect and merge in Check. With no stored
+            // record for the ID, the list entry itself is marked installed and saved.
             PluginVersionModel item = m_pluginList.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase));
-            PluginVersionModel json = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase));
+            PluginVersionModel json = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase)) ?? item;
             //更新安装状态
             json.Install = true;
             json.haveNewVersion = false;
@@ -440,9 +439,11 @@ namespace MitaTo.UpdateVersion.Plugin
             Task.Factory.StartNew(() =>
             {
                 // Runs on a background thread. An icon is requested only when no file with the
-                // URL's last path segment exists in the icon folder.
+                // URL's last path segment exists in the icon folder; an entry without one is passed over.
                 foreach (var item in m_pluginList)
                 {
+                    if (string.IsNullOrEmpty(item.PluginIconPath))
+                        continue;
                     var icon = IconNameAnalyze(item.PluginIconPath);
                     var path = Path.Combine(ApplcationClass.PluginsIconFolderPath, icon);
                     if (!File.Exists(path))

@@ -64,15 +64,16 @@ namespace MitaTo.UpdateVersion.Plugin
         }
 
         /// <summary>
-        /// Keeps the text from the last dot onward: key "Abc" with "files/abc.zip" gives "Abc.zip";
-        /// no dot gives "Abc"; null or empty path gives an empty string.
+        /// Keeps the text from the last dot of the last path segment onward: key "Abc" with
+        /// "files/abc.zip" gives "Abc.zip"; no dot in that segment gives "Abc"; null or empty path
+        /// gives an empty string.
         /// </summary>
         private string FileNameAnalysis(string pluginkey, string pluginPath)
         {
             if (!string.IsNullOrEmpty(pluginPath))
             {
                 int endLength = pluginPath.LastIndexOf('.');
-                return pluginkey + (endLength >= 0 ? pluginPath.Substring(endLength) : string.Empty);
+                return pluginkey + (endLength > pluginPath.LastIndexOfAny(new[] { '/', '\\' }) ? pluginPath.Substring(endLength) : string.Empty);
             }
             else return string.Empty;
         }

@@ -42,6 +42,10 @@ namespace MitaTo.UpdateVersion.Tool
             catch (Exception)
             {
                 ApplcationClass.IsUpdatingPlug = false;
+                if (OnInstallStatusChanged != null)
+                {
+                    OnInstallStatusChanged(this, new VersionInstallEventArgs(ServiceInstallStatus.Failed));
+                }
             }
         }
 
