@@ -84,7 +84,7 @@ namespace LSADataAccess
                 {
                     // Include is applied before Where because Where on a Func turns the query into
                     // in-memory enumeration, where Include no longer exists.
-                    result = db.CreateObjectSet<T>().Include(includePath).Where(selector).FirstOrDefault();
+                    result = db.CreateObjectSet<T>().Include(includePath).Where(selector ?? (t => true)).FirstOrDefault();
                 }
             }
             catch (Exception ex)
@@ -128,8 +128,8 @@ namespace LSADataAccess
                     }
 
                     // The selector runs in memory, so every row with its included children is read
-                    // before the first match is taken.
-                    result = query.FirstOrDefault(selector);
+                    // before the first match is taken; a null selector takes the first row.
+                    result = query.FirstOrDefault(selector ?? (t => true));
                 }
             }
             catch (Exception ex)
@@ -180,15 +180,14 @@ namespace LSADataAccess
         /// </example> 
         public IEnumerable<T> Select<T>(Func<T, Boolean> selector) where T : class
         {
-            // Passing null as the selector throws inside the try and returns null, despite the
-            // parameter comment.
+            // A null selector returns every record.
             IEnumerable<T> result = null;
             try
             {
                 using (var db = new DataAccessorEntities())
                 {
                     // Materialized before the context is disposed, so callers get a detached list.
-                    result = db.Set<T>().Where(selector).ToList();
+                    result = db.Set<T>().Where(selector ?? (t => true)).ToList();
                 }
             }
             catch (Exception ex)
@@ -220,7 +219,7 @@ namespace LSADataAccess
                 {
                     // Include must come before Where; after the Func filter the query is plain
                     // in-memory LINQ.
-                    var query = db.CreateObjectSet<T>().Include(include).Where(selector);
+                    var query = db.CreateObjectSet<T>().Include(include).Where(selector ?? (t => true));
                     result = query.ToList();
                 }
             }
@@ -266,7 +265,7 @@ namespace LSADataAccess
                         }
                     }
 
-                    result = query.Where(selector).ToList();
+                    result = query.Where(selector ?? (t => true)).ToList();
                 }
             }
             catch (Exception ex)
