@@ -18,7 +18,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
         [InlineData("")]
         [InlineData("\"com.evritra.st.deviceinforeader\": 0")]
         [InlineData("\"com.evritra.st.deviceinforeader\": 1")]
-        public void D3_ReadsSnAndImeiFromTheHelperApk(string installedReader)
+        public void ReadsSnAndImeiFromTheHelperApk(string installedReader)
         {
             AdbDevice adbDevice = ConnectPhone(installedReader);
 

@@ -6,7 +6,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
     public class JSONHelperTests
     {
         [Fact]
-        public void D5_StringifyAndParseRoundTrip()
+        public void StringifyAndParseRoundTrip()
         {
             string json = JSONHelper.stringify(new DeviceReader_SN_IMEI { IMEI = "356938035643809", IMEI2 = "356938035643817", SN = "K900" });
 

@@ -9,7 +9,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
     public class PortCheckerTests
     {
         [Fact]
-        public void D4_PortWithListenerIsInUseAndNamesItsProcess_FreedPortIsAvailable()
+        public void PortWithListenerIsInUseAndNamesItsProcess_FreedPortIsAvailable()
         {
             // Stubs puts the cmd.exe stand-in on PATH.
             Assert.NotNull(Stubs.Root);

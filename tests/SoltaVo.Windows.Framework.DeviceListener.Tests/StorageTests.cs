@@ -13,7 +13,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
         /// Fractional sizes read the same on a machine whose locale writes a decimal comma.
         /// </summary>
         [Fact]
-        public void D2_SizesInKMAndGFromDfOfBothStorages()
+        public void SizesInKMAndGFromDfOfBothStorages()
         {
             Stubs.UsePhone("\"serial\": \"D2SERIAL\", \"environment\": {\"EXTERNAL_STORAGE\": \"/storage/emulated/0\"}, \"df\": [" + DfHeader + ", "
                 + "\"/storage/emulated/0  2G  512M  1.5g  4096\", \"/storage/sdcard1  1048576k  0  1g  32768\"]");

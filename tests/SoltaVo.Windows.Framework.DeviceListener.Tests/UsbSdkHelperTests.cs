@@ -16,7 +16,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.Tests
         /// IMEI, so the helper APK's message fills it before the device is reported online.
         /// </summary>
         [Fact]
-        public async Task D1_PlayedSequenceYieldsStatusEventsAndTheOnlineDevice()
+        public async Task PlayedSequenceYieldsStatusEventsAndTheOnlineDevice()
         {
             Stubs.UsePhone("\"serial\": \"D1SERIAL\", \"imei\": \"867530900000001\", \"packages\": {}, "
                 + "\"properties\": {\"ro.product.model\": \"K900\", \"ro.hardware\": \"clovertrail\", \"ro.serialno\": \"D1SERIAL\"}");
