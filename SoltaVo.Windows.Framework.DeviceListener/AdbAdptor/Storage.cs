@@ -108,19 +108,19 @@ namespace SoltaVo.Windows.Framework.DeviceListener.AdbAdptor
             switch (strAlpha)
             {
                 case "b":
-                    return (float)fNumeric;
+                    return fNumeric;
                 case "k":
                 case "kb":
-                    return (float)(fNumeric * 1024.0f);
+                    return fNumeric * 1024.0f;
                 case "m":
                 case "mb":
-                    return (float)(fNumeric * 1024.0f * 1024.0f);
+                    return fNumeric * 1024.0f * 1024.0f;
                 case "g":
                 case "gb":
-                    return (float)(fNumeric * 1024.0f * 1024.0f * 1024.0f);
+                    return fNumeric * 1024.0f * 1024.0f * 1024.0f;
                 // An unknown or missing unit leaves the number unscaled, so it is taken as bytes.
                 default:
-                    return (float)fNumeric;
+                    return fNumeric;
             }
         }
 
