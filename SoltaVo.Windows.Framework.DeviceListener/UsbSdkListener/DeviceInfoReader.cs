@@ -165,17 +165,17 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                 // Only one message is read, because the body returns on its first pass.
                 while (m_ClientSocket.Connected)
                 {
-                    int offset = 0;
+                    int received = 0;
                     byte[] bytes = new byte[BUFFSIZE];
                     StringBuilder sb = new StringBuilder();
                     do
                     {
                         // The message ends when the peer closes (a read of 0); a short read may
                         // be only its first TCP segment.
-                        offset = m_ClientSocket.Receive(bytes, BUFFSIZE, SocketFlags.None);
-                        sb.Append(Encoding.UTF8.GetString(bytes, 0, offset));
+                        received = m_ClientSocket.Receive(bytes, BUFFSIZE, SocketFlags.None);
+                        sb.Append(Encoding.UTF8.GetString(bytes, 0, received));
                     }
-                    while (offset > 0);
+                    while (received > 0);
 
                     // parse returns null on malformed JSON, so a connected session can still yield
                     // null.
