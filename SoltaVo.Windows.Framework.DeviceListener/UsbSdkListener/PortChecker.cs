@@ -42,22 +42,22 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                 return false;
             }
 
-            Process p = new Process();
-            p.StartInfo.FileName = "cmd.exe";
-            p.StartInfo.UseShellExecute = false;
-            p.StartInfo.RedirectStandardInput = true;
-            p.StartInfo.RedirectStandardOutput = true;
-            p.StartInfo.RedirectStandardError = true;
-            p.StartInfo.CreateNoWindow = true;
-            p.Start();
+            Process process = new Process();
+            process.StartInfo.FileName = "cmd.exe";
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.RedirectStandardInput = true;
+            process.StartInfo.RedirectStandardOutput = true;
+            process.StartInfo.RedirectStandardError = true;
+            process.StartInfo.CreateNoWindow = true;
+            process.Start();
 
             // Writing exit makes cmd end after netstat, so ReadLine reaches the end of the stream.
-            p.StandardInput.WriteLine("netstat -ano -p tcp");
-            p.StandardInput.WriteLine("exit");
+            process.StandardInput.WriteLine("netstat -ano -p tcp");
+            process.StandardInput.WriteLine("exit");
 
             String strResult = null;
             string strFind = ":" + port.ToString();
-            while ((strResult = p.StandardOutput.ReadLine()) != null)
+            while ((strResult = process.StandardOutput.ReadLine()) != null)
             {
                 strResult = strResult.Trim();
                 string[] arrResoult = strResult.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -67,12 +67,12 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                 if (arrResoult.Length == 5 && arrResoult[1].EndsWith(strFind) && arrResoult[4] != "0")
                 {
                     pid = arrResoult[4];
-                    p.Dispose();
+                    process.Dispose();
                     return true;
                 }
             }
 
-            p.Dispose();
+            process.Dispose();
             return false;
         }
 
@@ -91,7 +91,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
             return strPid;
         }
 
-        private static System.Random R = new Random();
+        private static System.Random random = new Random();
 
         /// <summary>
         /// generate available port within specified range
@@ -103,13 +103,13 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
         {
             int nAvailablePort = 0;
 
-            R = (R != null) ? R : (new Random());
+            random = (random != null) ? random : (new Random());
             int nPort = 0;
             do
             {
                 // Next excludes max, so the range 22680..32680 yields at most 32679. The loop
                 // never ends while every port in the range has a listener.
-                nPort = R.Next(min, max);
+                nPort = random.Next(min, max);
                 nAvailablePort = nPort;
             } while (IsPortInUse(nPort));
 
