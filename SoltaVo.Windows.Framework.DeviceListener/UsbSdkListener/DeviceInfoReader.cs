@@ -99,8 +99,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
             }
 
             // start service in APK
-            bool res = adbDevice.StartDeviceInfoReaderService(port);
-            return res;
+            return adbDevice.StartDeviceInfoReaderService(port);
         }
 
         private bool InstallDeviceInfoReaderAPK()

@@ -101,8 +101,6 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
         /// <returns>available port</returns>
         public static int GenerateAvailablePort(int min, int max)
         {
-            int nAvailablePort = 0;
-
             random = (random != null) ? random : (new Random());
             int nPort = 0;
             do
@@ -110,10 +108,9 @@ namespace SoltaVo.Windows.Framework.DeviceListener.UsbSdkListener
                 // Next excludes max, so the range 22680..32680 yields at most 32679. The loop
                 // never ends while every port in the range has a listener.
                 nPort = random.Next(min, max);
-                nAvailablePort = nPort;
             } while (IsPortInUse(nPort));
 
-            return nAvailablePort;
+            return nPort;
         }
     }
 }
