@@ -4,7 +4,6 @@ using log4net.Config;
 using log4net.Core;
 using log4net.Filter;
 using log4net.Layout;
-using log4net.Repository;
 using System;
 using System.IO;
 using System.Text;
@@ -40,8 +39,6 @@ namespace SoltaVo.Windows.Framework.Log4Net
 
 		public override void InitAppender()
 		{
-			string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-			ILoggerRepository repository = LogManager.GetRepository();
 			FileAppender fileAppender = new FileAppender();
 			// The date is read once, when InitAppender runs, so every later entry goes to that
 			// day's file.
