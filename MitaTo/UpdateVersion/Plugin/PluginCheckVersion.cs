@@ -150,10 +150,10 @@ namespace MitaTo.UpdateVersion.Plugin
                             {
                                 // Never null for entries that came through the intersect above,
                                 // because each one has a record with the same PluginID.
-                                var x = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(item.PluginID, StringComparison.CurrentCultureIgnoreCase));
+                                var storedRecord = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(item.PluginID, StringComparison.CurrentCultureIgnoreCase));
                                 // The stored record's version is passed first, so the flag is set
                                 // when the record is newer than the list entry.
-                                if (CompareVersionCode(x.Version, item.Version))
+                                if (CompareVersionCode(storedRecord.Version, item.Version))
                                 {
                                     item.haveNewVersion = true;
                                     HasUpdate = true;
@@ -309,16 +309,16 @@ namespace MitaTo.UpdateVersion.Plugin
             // Both lookups ignore case, unlike the intersect and merge in Check. With no stored
             // record for the ID, the list entry itself is marked installed and saved.
             PluginVersionModel item = m_pluginList.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase));
-            PluginVersionModel json = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase)) ?? item;
+            PluginVersionModel storedRecord = m_PluginVersionModellist.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase)) ?? item;
             //更新安装状态
-            json.Install = true;
-            json.haveNewVersion = false;
+            storedRecord.Install = true;
+            storedRecord.haveNewVersion = false;
             pluginInfo.Install = true;
             pluginInfo.haveNewVersion = false;
 
             // Overwrites the list entry with the stored record's values, which were just marked
             // installed, so the save below carries the new state.
-            Clone(item, json);
+            Clone(item, storedRecord);
             //再更新JSON数据
             Task.Factory.StartNew(() => { VersionData.UpdateData(m_pluginList); });
 
@@ -469,10 +469,10 @@ namespace MitaTo.UpdateVersion.Plugin
         /// <returns></returns>
         private string IconNameAnalyze(string iconPath)
         {
-            string[] strs = Regex.Split(iconPath, @"\\|/");
-            if (strs != null && strs.Length > 0)
+            string[] pathParts = Regex.Split(iconPath, @"\\|/");
+            if (pathParts != null && pathParts.Length > 0)
             {
-                return strs[strs.Length - 1];
+                return pathParts[pathParts.Length - 1];
             }
             else
                 return iconPath;
