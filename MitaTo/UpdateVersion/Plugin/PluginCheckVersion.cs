@@ -23,7 +23,7 @@ namespace MitaTo.UpdateVersion.Plugin
         #endregion
 
         #region 变量声明
-        private long m_CheckToolVersionLocker = 0;
+        private long m_CheckVersionLocker = 0;
         /// <summary>
         /// 是否需要更新 True->需要更新 False->不需要更新
         /// </summary>
@@ -31,7 +31,7 @@ namespace MitaTo.UpdateVersion.Plugin
         /// <summary>
         /// 是否需要序列化json 文件
         /// </summary>
-        private volatile bool IsDeserialize = false;
+        private volatile bool NeedSave = false;
         #endregion
 
         /// <summary>
@@ -40,11 +40,11 @@ namespace MitaTo.UpdateVersion.Plugin
         int currentCount = 0;
 
         //获取是否正在运行
-        public bool CheckToolVersionIsRunning
+        public bool CheckVersionIsRunning
         {
             get
             {
-                if (Interlocked.Read(ref m_CheckToolVersionLocker) == 0)
+                if (Interlocked.Read(ref m_CheckVersionLocker) == 0)
                 {
                     return false;
                 }
@@ -97,9 +97,9 @@ namespace MitaTo.UpdateVersion.Plugin
         public void Check()
         {
             //请求服务器进行版本验证
-            // Tested and set in one step, so CheckToolVersionIsRunning reports true for the whole
+            // Tested and set in one step, so CheckVersionIsRunning reports true for the whole
             // check and a second caller returns; always cleared in finally, even after a failure.
-            if (Interlocked.CompareExchange(ref m_CheckToolVersionLocker, 1, 0) == 0)
+            if (Interlocked.CompareExchange(ref m_CheckVersionLocker, 1, 0) == 0)
             {
                 try
                 {
@@ -159,7 +159,7 @@ namespace MitaTo.UpdateVersion.Plugin
                                     HasUpdate = true;
                                     // This resets a save flag left over from an earlier call. The
                                     // count comparison below can set it again.
-                                    IsDeserialize = false;
+                                    NeedSave = false;
                                 }
                             }
 
@@ -167,17 +167,17 @@ namespace MitaTo.UpdateVersion.Plugin
                             // the list size at this check differs from the size it was built with.
                             if (currentCount != count)
                             {
-                                IsDeserialize = true;
+                                NeedSave = true;
                             }
                         }
                         else if (m_PluginVersionModellist.Count > 0)
                         {
                             m_pluginList = m_PluginVersionModellist;
-                            IsDeserialize = true;
+                            NeedSave = true;
                         }
 
 
-                        if (IsDeserialize)
+                        if (NeedSave)
                         {
                             // The save runs on a background task that is not awaited, and it
                             // receives the same list instance this class keeps changing.
@@ -255,7 +255,7 @@ namespace MitaTo.UpdateVersion.Plugin
                 }
                 finally
                 {
-                    Interlocked.Exchange(ref m_CheckToolVersionLocker, 0);
+                    Interlocked.Exchange(ref m_CheckVersionLocker, 0);
                 }
             }
 
