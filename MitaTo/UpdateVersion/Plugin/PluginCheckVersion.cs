@@ -365,7 +365,6 @@ namespace MitaTo.UpdateVersion.Plugin
         where T : class
         {
             Type modelType = source.GetType();
-            Type pluginInfoType = target.GetType();
 
             var sourceProps = modelType.GetProperties(System.Reflection.BindingFlags.Instance |
                                                 System.Reflection.BindingFlags.Public |
