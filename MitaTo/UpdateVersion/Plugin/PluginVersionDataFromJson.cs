@@ -59,17 +59,17 @@ namespace MitaTo.UpdateVersion.Plugin
                                     appVersion.downloadMD5 = item.Value.ToString();
                                     break;
                                 case "FORCETYPE":
-                                    bool fo = false;
+                                    bool forceType = false;
                                     // A JSON true prints as "True", which parses. Any unparsable
                                     // value leaves false.
-                                    bool.TryParse(item.Value.ToString(), out fo);
-                                    appVersion.ForceType = fo;
+                                    bool.TryParse(item.Value.ToString(), out forceType);
+                                    appVersion.ForceType = forceType;
                                     break;
                                 case "SIZE":
-                                    long siz = 0;
+                                    long size = 0;
                                     // A non-numeric or out-of-range size becomes 0.
-                                    long.TryParse(item.Value.ToString(), out siz);
-                                    appVersion.downloadFileSize = siz;
+                                    long.TryParse(item.Value.ToString(), out size);
+                                    appVersion.downloadFileSize = size;
                                     break;
                                 case "FILENAME":
                                     appVersion.downloadFileName = item.Value.ToString();
@@ -84,10 +84,10 @@ namespace MitaTo.UpdateVersion.Plugin
                                     appVersion.Description = item.Value.ToString();
                                     break;
                                 case "BITS":
-                                    int bs = 0;
+                                    int bits = 0;
                                     // An unparsable bit count becomes 0.
-                                    int.TryParse(item.Value.ToString(), out bs);
-                                    appVersion.Bits = bs;
+                                    int.TryParse(item.Value.ToString(), out bits);
+                                    appVersion.Bits = bits;
                                     break;
                             }
                         }
