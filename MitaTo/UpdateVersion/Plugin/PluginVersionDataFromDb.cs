@@ -33,12 +33,12 @@ namespace MitaTo.UpdateVersion.Plugin
         public override object GetData()
         {
             List<Model.PluginVersionModel> list = new List<Model.PluginVersionModel>();
-            List<LSAModel.PluginVersionModel> myList = updateVersionProxy.GetAllPlubinVersion();
+            List<LSAModel.PluginVersionModel> serverVersions = updateVersionProxy.GetAllPlubinVersion();
             // A null or empty reply yields an empty list, never null.
-            if (myList != null && myList.Count > 0)
+            if (serverVersions != null && serverVersions.Count > 0)
             {
                     Model.PluginVersionModel apiPluginModel;
-                    foreach (LSAModel.PluginVersionModel model in myList)
+                    foreach (LSAModel.PluginVersionModel model in serverVersions)
                     {
                         // Each entry saves to the shared plugins folder under its plugin key plus
                         // the FilePath extension.
@@ -72,8 +72,8 @@ namespace MitaTo.UpdateVersion.Plugin
         {
             if (!string.IsNullOrEmpty(pluginPath))
             {
-                int endLength = pluginPath.LastIndexOf('.');
-                return pluginkey + (endLength > pluginPath.LastIndexOfAny(new[] { '/', '\\' }) ? pluginPath.Substring(endLength) : string.Empty);
+                int dotIndex = pluginPath.LastIndexOf('.');
+                return pluginkey + (dotIndex > pluginPath.LastIndexOfAny(new[] { '/', '\\' }) ? pluginPath.Substring(dotIndex) : string.Empty);
             }
             else return string.Empty;
         }
