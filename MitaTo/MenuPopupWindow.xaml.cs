@@ -94,13 +94,13 @@ namespace MitaTo
         /// <summary>
         /// 设置window的绝对位置
         /// </summary>
-        /// <param name="x"></param>
-        /// <param name="y"></param>
-        public void SetPositon(double x, double y)
+        /// <param name="top"></param>
+        /// <param name="left"></param>
+        public void SetPositon(double top, double left)
         {
-            // Top takes x and Left takes y, so callers must pass the vertical coordinate first.
-            this.Top = x;
-            this.Left = y;
+            // Callers must pass the vertical coordinate first.
+            this.Top = top;
+            this.Left = left;
         }
 
         public bool HasNewVersion
