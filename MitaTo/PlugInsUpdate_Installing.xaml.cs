@@ -28,25 +28,25 @@ namespace MitaTo
                ShowRect.RenderTransform = new TranslateTransform();
                // The 60-wide bar slides from 0 to 300 over 2 s. From 1.3 s its width shrinks to 0
                // over 0.7 s, so it is empty as the slide ends at 2 s. The grid clips the overflow.
-               var da1 = new DoubleAnimation(0, MainGrid.Width, new Duration(TimeSpan.FromSeconds(2)))
+               var slideAnimation = new DoubleAnimation(0, MainGrid.Width, new Duration(TimeSpan.FromSeconds(2)))
                {
                };
-               var da2 = new DoubleAnimation(ShowRect.Width, 0, new Duration(TimeSpan.FromSeconds(0.7)))
+               var shrinkAnimation = new DoubleAnimation(ShowRect.Width, 0, new Duration(TimeSpan.FromSeconds(0.7)))
                {
                     BeginTime = TimeSpan.FromSeconds(1.3)
                };
-               Storyboard.SetTarget(da1, ShowRect);
-               Storyboard.SetTargetProperty(da1,
+               Storyboard.SetTarget(slideAnimation, ShowRect);
+               Storyboard.SetTargetProperty(slideAnimation,
                     new PropertyPath("(0).(1)",
                          UIElement.RenderTransformProperty, TranslateTransform.XProperty));
-               Storyboard.SetTarget(da2, ShowRect);
-               Storyboard.SetTargetProperty(da2,
+               Storyboard.SetTarget(shrinkAnimation, ShowRect);
+               Storyboard.SetTargetProperty(shrinkAnimation,
                     new PropertyPath(WidthProperty));
                // Repeats until StopAnimation, which resets Width and X to their base values.
                SbMain.RepeatBehavior = RepeatBehavior.Forever;
                SbMain.Children.Clear();
-               SbMain.Children.Add(da1);
-               SbMain.Children.Add(da2);
+               SbMain.Children.Add(slideAnimation);
+               SbMain.Children.Add(shrinkAnimation);
                SbMain.Begin();
           }
 
