@@ -633,9 +633,9 @@ namespace MitaTo
 
         private void MainWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Point temp = Mouse.GetPosition(this);
+            Point position = Mouse.GetPosition(this);
             // Dragging is allowed only in the top strip of 920 by 40.
-            if ((temp.X >= 0 && temp.X <= 920) && (temp.Y >= 0 && temp.Y <= 40))
+            if ((position.X >= 0 && position.X <= 920) && (position.Y >= 0 && position.Y <= 40))
             {
                 if (e.LeftButton == MouseButtonState.Pressed)
                 {
