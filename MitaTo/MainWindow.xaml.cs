@@ -204,10 +204,8 @@ namespace MitaTo
             ApplcationClass.ApplcationStartWindow = this;
             // GetTemplateChild gives null when the template has no part of that name, and the
             // as-casts give null on a type mismatch, so these globals can be null.
-            ContentPresenter applcationClassContentPresenterPlugin = this.GetTemplateChild("MainContentPresenter") as ContentPresenter;
-            ApplcationClass.ContentPresenterPlugin = applcationClassContentPresenterPlugin;
-            Grid crashPanel = this.GetTemplateChild("GridCashUI") as Grid;
-            ApplcationClass.CrashPanel = crashPanel;
+            ApplcationClass.ContentPresenterPlugin = this.GetTemplateChild("MainContentPresenter") as ContentPresenter;
+            ApplcationClass.CrashPanel = this.GetTemplateChild("GridCashUI") as Grid;
             ApplcationClass.LoadPanel = this.GetTemplateChild("LoadPanel") as Grid;
         }
 
