@@ -186,12 +186,10 @@ namespace MitaTo
                         }
                         break;
                     case CheckVersionStatus.ErrorNoNewWork:
-                        NoNetwork networkCrash = new NoNetwork();
-                        ApplcationClass.ShowCrashPanel(networkCrash);
+                        ApplcationClass.ShowCrashPanel(new NoNetwork());
                         break;
                     case CheckVersionStatus.WebServerException:
-                        ServerNorespond webCrash = new ServerNorespond();
-                        ApplcationClass.ShowCrashPanel(webCrash);
+                        ApplcationClass.ShowCrashPanel(new ServerNorespond());
                         break;
                     default:
                         break;
