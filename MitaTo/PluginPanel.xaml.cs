@@ -92,10 +92,10 @@ namespace MitaTo
         private void GetPlugIns()
         {
             // GetPlugIns runs on the worker thread, and the list belongs to the UI thread.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 listBoxMain.Items.Clear();
-            }));
+            });
             PluginIconDownload.Instance.IconDownloadSuccessEvent += new EventHandler<PluginIconDownload.PluginIconDownloadArgs>(Instance_IconDownloadSuccessEvent);
             // Must come before subscribing and calling CheckVersion, so the check's results reach
             // the handlers below.
@@ -119,10 +119,10 @@ namespace MitaTo
                 if (((PlugInPanelModel)item).TargetPluginInfo != null && ((PlugInPanelModel)item).TargetPluginInfo.PluginID == e.DownloadModelforIcon.PluginID)
                 {
                     string strFilePath = System.IO.Path.Combine(ApplcationClass.PluginsIconFolderPath, e.DownloadModelforIcon.downloadFileName);
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                         {
                             ((PlugInPanelModel)item).ucPicture = new BitmapImage(new Uri(strFilePath));
-                        }));
+                        });
                     break;
                 }
             }
@@ -136,7 +136,7 @@ namespace MitaTo
         private void PluginUpdateWorker_OnCheckVersionStatusChanged(object sender, CheckVersionEventArgs e)
         {
             LogHelper.LogInstance.Info(this.GetType() + ".PluginUpdateWorker_OnCheckVersionStatusChanged: Begin...");
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 LogHelper.LogInstance.Info(this.GetType() + ".PluginUpdateWorker_OnCheckVersionStatusChanged: CheckStatus:" + e.Status.ToString());
                 // Any earlier error panel is removed first; network and server errors show a new
@@ -194,7 +194,7 @@ namespace MitaTo
                     default:
                         break;
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace MitaTo
         private void PluginUpdateWorker_OnDownloadStatusChanged(object sender, DownloadStatusChangedArgs e)
         {
             LogHelper.LogInstance.Info(this.GetType() + ".PluginUpdateWorker_OnDownloadStatusChanged: Begin...");
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 if (e.Data != null)
                 {
@@ -276,7 +276,7 @@ namespace MitaTo
                             break;
                     }
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -317,11 +317,11 @@ namespace MitaTo
             }
             // System.Timers.Timer fires on a thread-pool thread, so the view is updated through
             // the Dispatcher.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 plugInsDownloading.DownloadPercent = percent * 100;
                 plugInsDownloading.StrDownloadSpeed = newPluginVersionModel.downloadSpeed;
-            }));
+            });
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace MitaTo
         private void PluginUpdateWorker_OnInstallStatusChanged(object sender, VersionInstallEventArgs e)
         {
             LogHelper.LogInstance.Info(this.GetType() + ".PluginUpdateWorker_OnInstallStatusChanged: Begin...");
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 // A new installing view is made for each status. Only InProgress starts its
                 // animation and shows it.
@@ -376,7 +376,7 @@ namespace MitaTo
                         ApplcationClass.IsUpdatingPlug = false;
                         break;
                 }
-            }));
+            });
 
         }
 
@@ -450,10 +450,10 @@ namespace MitaTo
             }
             else
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                     {
                         ApplcationClass.SetContentPresenterPlugin(null);
-                    }));
+                    });
 
             }
 
