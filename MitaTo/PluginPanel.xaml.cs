@@ -242,16 +242,16 @@ namespace MitaTo
                             break;
                         case SoltaVo.Windows.Framework.Download.DownloadUnity.DownloadStatus.MD5CheckFailed:
                             ApplcationClass.IsUpdatingPlug = false;
-                            MessageBox_Common messageBoxWindow2 = new MessageBox_Common(ApplcationClass.ApplcationStartWindow, TypeItems.MessageBoxType.OK,
+                            MessageBox_Common md5FailedMessageBox = new MessageBox_Common(ApplcationClass.ApplcationStartWindow, TypeItems.MessageBoxType.OK,
                                          Properties.Resources.ResourceManager.GetString("PlugInsUpdateTip_DownloadFailed_MD5CheckFailed", System.Globalization.CultureInfo.CurrentCulture), "OK", "");
-                            messageBoxWindow2.ShowDialog();
+                            md5FailedMessageBox.ShowDialog();
                             ChangeUIAfterDownloadFailed();
                             break;
                         case SoltaVo.Windows.Framework.Download.DownloadUnity.DownloadStatus.NoEnoughSpace:
                             ApplcationClass.IsUpdatingPlug = false;
-                            MessageBox_Common messageBoxWindow3 = new MessageBox_Common(ApplcationClass.ApplcationStartWindow, TypeItems.MessageBoxType.OK,
+                            MessageBox_Common noSpaceMessageBox = new MessageBox_Common(ApplcationClass.ApplcationStartWindow, TypeItems.MessageBoxType.OK,
                                          Properties.Resources.ResourceManager.GetString("PlugInsUpdateTip_DownloadFailed_NoEnoughSpace", System.Globalization.CultureInfo.CurrentCulture), "OK", "");
-                            messageBoxWindow3.ShowDialog();
+                            noSpaceMessageBox.ShowDialog();
                             ChangeUIAfterDownloadFailed();
                             break;
                         case SoltaVo.Windows.Framework.Download.DownloadUnity.DownloadStatus.Completed:
