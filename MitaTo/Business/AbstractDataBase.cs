@@ -16,6 +16,6 @@ namespace MitaTo.Business
         /// <summary>
         /// update
         /// </summary>
-        public abstract void UpdateObject(List<PluginVersionModel> objs);
+        public abstract void UpdateObject(List<PluginVersionModel> records);
     }
 }

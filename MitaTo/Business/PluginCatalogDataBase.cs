@@ -53,11 +53,11 @@ namespace MitaTo.Business
         }
 
         /// <summary>
-        /// Replaces the stored records with objs; null is ignored.
+        /// Replaces the stored records with the given records; null is ignored.
         /// </summary>
-        public override void UpdateObject(List<PluginVersionModel> objs)
+        public override void UpdateObject(List<PluginVersionModel> records)
         {
-            if (objs == null)
+            if (records == null)
             {
                 return;
             }
@@ -65,7 +65,7 @@ namespace MitaTo.Business
             {
                 try
                 {
-                    PluginCatalog catalog = new PluginCatalog { Plugins = objs.ToArray().Select(ToCatalogPlugin).ToArray() };
+                    PluginCatalog catalog = new PluginCatalog { Plugins = records.ToArray().Select(ToCatalogPlugin).ToArray() };
                     Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(catalogFilePath)));
                     using (FileStream stream = File.Create(catalogFilePath))
                     {
