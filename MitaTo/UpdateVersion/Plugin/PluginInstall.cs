@@ -86,7 +86,7 @@ namespace MitaTo.UpdateVersion.Plugin
                try
                {
                     string outPut;
-                    using (var p = new Process())
+                    using (var process = new Process())
                     {
                          var cmdFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,"7z\\7z.exe");
                          zipPath = Path.Combine(ApplcationClass.PluginsPath, pluginModel.downloadFileName);
@@ -115,23 +115,23 @@ namespace MitaTo.UpdateVersion.Plugin
                          // output folder with no space. E.g. package "a.7z" and PluginID "P1" give
                          // x "<plugins>\a.7z" -y -aoa -mmt -o"<plugins>\P1".
                          var paras = "x \"" + zipPath + "\" -y -aoa -mmt -o\"" + outPath + "\"";
-                         p.StartInfo.FileName = cmdFilePath;
-                         p.StartInfo.Arguments = paras;
-                         p.StartInfo.UseShellExecute = false;
-                         p.StartInfo.RedirectStandardOutput = true;
-                         p.StartInfo.CreateNoWindow = true;
-                         p.Start();
+                         process.StartInfo.FileName = cmdFilePath;
+                         process.StartInfo.Arguments = paras;
+                         process.StartInfo.UseShellExecute = false;
+                         process.StartInfo.RedirectStandardOutput = true;
+                         process.StartInfo.CreateNoWindow = true;
+                         process.Start();
                          // Output is read to the end before waiting, since waiting first can block
                          // once the redirected pipe buffer fills.
-                         outPut = p.StandardOutput.ReadToEnd();
-                         p.WaitForExit();
+                         outPut = process.StandardOutput.ReadToEnd();
+                         process.WaitForExit();
                          LogHelper.LogInstance.Info("MitaTo.PluginInstall.ExecuteUnZip() Execute Result: " + outPut);
 
                          // Success is judged by the text output containing "ok" in any case, not
                          // by the exit code.
                          var isOk = outPut.ToLower().Contains("ok");
-                         p.Close();
-                         p.Dispose();
+                         process.Close();
+                         process.Dispose();
                          return isOk;
                     }
                }
