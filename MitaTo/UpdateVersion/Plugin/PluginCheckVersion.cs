@@ -63,7 +63,7 @@ namespace MitaTo.UpdateVersion.Plugin
         private List<PluginVersionModel> m_pluginList;
         //获取Plugin的数据
 
-        public List<PluginVersionModel> PluginVersionModel
+        public List<PluginVersionModel> PluginVersionModels
         {
             get
             {
@@ -113,7 +113,7 @@ namespace MitaTo.UpdateVersion.Plugin
                         m_PluginVersionModellist = (List<PluginVersionModel>)versionObject;
                         // This event carries the records before any incomplete or duplicate ones
                         // are removed.
-                        FireCheckVersionStatusChangedEvent(this, new CheckVersionEventArgs(CheckVersionStatus.Checking, PluginVersionModel));
+                        FireCheckVersionStatusChangedEvent(this, new CheckVersionEventArgs(CheckVersionStatus.Checking, PluginVersionModels));
 
                         var errorplugin = m_PluginVersionModellist.Where(n => (string.IsNullOrEmpty(n.PluginID) || string.IsNullOrEmpty(n.VersionName) || string.IsNullOrEmpty(n.downloadUrl) || string.IsNullOrEmpty(n.downloadMD5)) || string.IsNullOrEmpty(n.PluginAssemblyName));
 
@@ -293,9 +293,9 @@ namespace MitaTo.UpdateVersion.Plugin
         {
             // Returns null before Check has filled the record list, or when no PluginID matches.
             // The match ignores case.
-            if (PluginVersionModel != null)
+            if (PluginVersionModels != null)
             {
-                return PluginVersionModel.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase));
+                return PluginVersionModels.FirstOrDefault(n => n.PluginID.Equals(pluginInfo.PluginID, StringComparison.CurrentCultureIgnoreCase));
             }
             return null;
         }
