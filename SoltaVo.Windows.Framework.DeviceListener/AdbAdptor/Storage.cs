@@ -36,7 +36,7 @@ namespace SoltaVo.Windows.Framework.DeviceListener.AdbAdptor
             string strInternalPath = AdbCmdRunner.ExecuteAdbCommand(command, true);
 
             // fetch internal storage information if does internal storage exist
-            float fTotal = (float)0, fUsed = (float)0, fFree = (float)0;
+            float fTotal = 0, fUsed = 0, fFree = 0;
             if (GetStorageInfoImpl(strInternalPath, ref fTotal, ref fUsed, ref fFree))
             {
                 storageInfo.InternalStorageTotal = fTotal;
@@ -45,9 +45,9 @@ namespace SoltaVo.Windows.Framework.DeviceListener.AdbAdptor
             }
             else
             {
-                storageInfo.InternalStorageTotal = (float)0;
-                storageInfo.InternalStorageUsed = (float)0;
-                storageInfo.InternalStorageFree = (float)0;
+                storageInfo.InternalStorageTotal = 0;
+                storageInfo.InternalStorageUsed = 0;
+                storageInfo.InternalStorageFree = 0;
             }
 
             // fetch external storage information
@@ -61,9 +61,9 @@ namespace SoltaVo.Windows.Framework.DeviceListener.AdbAdptor
             }
             else
             {
-                storageInfo.ExternalStorageTotal = (float)0;
-                storageInfo.ExternalStorageUsed = (float)0;
-                storageInfo.ExternalStorageFree = (float)0;
+                storageInfo.ExternalStorageTotal = 0;
+                storageInfo.ExternalStorageUsed = 0;
+                storageInfo.ExternalStorageFree = 0;
             }
 
             // set internal and external storage path
