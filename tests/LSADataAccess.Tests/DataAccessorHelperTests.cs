@@ -6,7 +6,7 @@ namespace LSADataAccess.Tests
     using Xunit;
 
     /// <summary>
-    /// Jobs W7 and W8: DataAccessorHelper against the PostgreSQL database of App.config. Each test
+    /// DataAccessorHelper against the PostgreSQL database of App.config. Each test
     /// works on rows named after a fresh key, so rows already in the database do not matter.
     /// </summary>
     public class DataAccessorHelperTests : IDisposable
