@@ -41,12 +41,12 @@ namespace LSABusiness.BusinessImpl
 
             // Sorted by series, then sub-series, so sub-series of one series come out grouped
             // together.
-            var roms = from n in m_db.Select<t_series>()
+            var series = from n in m_db.Select<t_series>()
                        orderby n.SeriesName, n.SubSeriesName
                           select n;
 
              // An empty table yields an empty list rather than null.
-             List<SeriesModel> subSeriesModelList = ReflectionModel.Convert<t_series, SeriesModel>(roms);
+             List<SeriesModel> subSeriesModelList = ReflectionModel.Convert<t_series, SeriesModel>(series);
 
              LSALogger.LogHelper.Instance.InfoFormat("{0}::GetSeries() End", className);
 
