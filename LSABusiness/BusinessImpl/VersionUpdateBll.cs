@@ -66,12 +66,12 @@ namespace LSABusiness.BusinessImpl
         {
             // Loads every plugin category with its plugin_version collection included, using the
             // type name as the navigation path.
-            var plubinVersions = m_db.Select<plugin_category>(n => true, typeof(plugin_version).Name);
+            var categories = m_db.Select<plugin_category>(n => true, typeof(plugin_version).Name);
 
             // Returns null, not an empty list, when no categories exist; callers must handle both.
-            if (plubinVersions != null && plubinVersions.Count() > 0)
+            if (categories != null && categories.Count() > 0)
             {
-                return Convert(plubinVersions);
+                return Convert(categories);
             }
             
             return null;
@@ -87,11 +87,11 @@ namespace LSABusiness.BusinessImpl
 
             foreach (var item in data)
             {
-                PluginVersionModel vfm = new PluginVersionModel();
-                vfm.Name = item.Name;
-                vfm.IconUrl = item.IconUrl;
-                vfm.PluginKey = item.PluginKey.ToString();
-                vfm.AssemblyPath = item.AssemblyPath;
+                PluginVersionModel model = new PluginVersionModel();
+                model.Name = item.Name;
+                model.IconUrl = item.IconUrl;
+                model.PluginKey = item.PluginKey.ToString();
+                model.AssemblyPath = item.AssemblyPath;
 
                 try
                 {
@@ -102,16 +102,16 @@ namespace LSABusiness.BusinessImpl
                     if (version != null)
                     {
 
-                        vfm.Version = version.Version;
-                        vfm.FilePath = version.FilePath;
+                        model.Version = version.Version;
+                        model.FilePath = version.FilePath;
                         // Missing file size becomes 0 and missing force flag becomes false.
-                        vfm.FileSize = version.FileSize.HasValue ? version.FileSize.Value : 0;
+                        model.FileSize = version.FileSize.HasValue ? version.FileSize.Value : 0;
 
-                        vfm.IsForce = version.IsForce.HasValue ? version.IsForce.Value : false;
+                        model.IsForce = version.IsForce.HasValue ? version.IsForce.Value : false;
 
-                        vfm.MD5 = version.MD5;
-                        vfm.ReleaseDate = version.ReleaseDate;
-                        vfm.ReleaseNotes = version.ReleaseNotes;
+                        model.MD5 = version.MD5;
+                        model.ReleaseDate = version.ReleaseDate;
+                        model.ReleaseNotes = version.ReleaseNotes;
 
                     }
                 }
@@ -121,7 +121,7 @@ namespace LSABusiness.BusinessImpl
                     LSALogger.LogHelper.Instance.Error(ex);
                 }
                 
-                list.Add(vfm);
+                list.Add(model);
             }
 
             return list;
