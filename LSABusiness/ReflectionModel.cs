@@ -78,22 +78,22 @@ namespace LSABusiness
             T2 result = new T2();
 
             // 源类型属性的临时变量
-            PropertyInfo propertyDescriptor=null;
+            PropertyInfo sourceProperty=null;
 
             // 一个转换的核心功能，用反射向属性赋值
-            foreach (var pInfos in t2PropertyInfos)
+            foreach (var targetProperty in t2PropertyInfos)
             {
                 //判断属性是否可写：set属性
-                if (pInfos.CanWrite)
+                if (targetProperty.CanWrite)
                 {
                     // 从t1PropertyInfos通过属性的名称获取到源类型的属性信息
-                    propertyDescriptor = t1PropertyInfos.FirstOrDefault(n => n.Name.Equals(pInfos.Name, StringComparison.CurrentCultureIgnoreCase));
+                    sourceProperty = t1PropertyInfos.FirstOrDefault(n => n.Name.Equals(targetProperty.Name, StringComparison.CurrentCultureIgnoreCase));
 
-                    if (propertyDescriptor != null)
+                    if (sourceProperty != null)
                     {
 
                         // 获取“源对象item”对应属性的值
-                        var val = propertyDescriptor.GetValue(item, null); 
+                        var val = sourceProperty.GetValue(item, null); 
 
                         // Null source values are skipped, so the target keeps its constructor
                         // default instead of null.
@@ -104,7 +104,7 @@ namespace LSABusiness
                                 // A type mismatch, such as a nullable int into a string, throws
                                 // here; it is logged and that one property is skipped while the
                                 // rest are still copied.
-                                pInfos.SetValue(result, val, null);
+                                targetProperty.SetValue(result, val, null);
                             }
                             catch (Exception ex)
                             {
