@@ -22,7 +22,7 @@ namespace LSADataAccess
         /// <summary>
         /// Prefix for every log line, so each message names this class before the failing method.
         /// </summary>
-        private static readonly string formatString = typeof(DataAccessorHelper).FullName;
+        private static readonly string className = typeof(DataAccessorHelper).FullName;
         #endregion
         #region Entity Query Function
 
@@ -618,7 +618,7 @@ namespace LSADataAccess
             var methodInfo = sf.GetMethod();
             // The method appears through its ToString form, showing its signature after the class
             // name.
-            LSALogger.LogHelper.Instance.Error(String.Format("{0}::{1} - Exception:", formatString, methodInfo), ex);
+            LSALogger.LogHelper.Instance.Error(String.Format("{0}::{1} - Exception:", className, methodInfo), ex);
         }
         #endregion
     }
