@@ -10,17 +10,14 @@ namespace LSABusiness
     {
         public static T CreateInstance<T>()
         {
-            var type = typeof(BllFactory);
-            var ass = type.Assembly;
+            var ass = typeof(BllFactory).Assembly;
 
             var tType = typeof(T);
             if (tType.IsInterface)
             {
                 // Scans every type in declaration order and returns the first implementer; if two
                 // classes implement the interface, which one wins depends on that order.
-                var types = ass.GetTypes();
-
-                foreach (var impType in types)
+                foreach (var impType in ass.GetTypes())
                 {
                     //判断是否派生
                     if (impType.GetInterface(tType.Name) != null)

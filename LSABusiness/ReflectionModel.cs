@@ -35,9 +35,7 @@ namespace LSABusiness
             foreach (var item in data)
             {
                 // 遍历一个列表
-                T2 result = Get<T1, T2>(t1PropertyInfos, t2PropertyInfos, item);
-                
-                list.Add(result);
+                list.Add(Get<T1, T2>(t1PropertyInfos, t2PropertyInfos, item));
             }
 
             return list;
@@ -63,9 +61,7 @@ namespace LSABusiness
             //目标类型的所有属性
             PropertyInfo[] t2PropertyInfos = t2Type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
 
-            result= Get<T1, T2>(t1PropertyInfos, t2PropertyInfos, data);
-
-            return result;
+            return Get<T1, T2>(t1PropertyInfos, t2PropertyInfos, data);
 
         }
 

@@ -45,9 +45,7 @@ namespace LSABusiness.BusinessImpl
                 version version = m_db.Select<version>(n => true)
                     .OrderByDescending(n => n.ID).First();
 
-                ToolVersionModel vfm = ReflectionModel.Convert<version, ToolVersionModel>(version);
-
-                return vfm;
+                return ReflectionModel.Convert<version, ToolVersionModel>(version);
             }
             catch (Exception ex)
             {
