@@ -219,8 +219,7 @@ namespace LSADataAccess
                 {
                     // Include must come before Where; after the Func filter the query is plain
                     // in-memory LINQ.
-                    var query = db.CreateObjectSet<T>().Include(include).Where(selector ?? (t => true));
-                    result = query.ToList();
+                    result = db.CreateObjectSet<T>().Include(include).Where(selector ?? (t => true)).ToList();
                 }
             }
             catch (Exception ex)
@@ -509,9 +508,7 @@ namespace LSADataAccess
                 {
                     // Count over the in-memory filter loads every row rather than asking the
                     // database for a count.
-                    var count = db.Set<T>().Where(selector).Count();
-
-                    return count > 0 ? 1 : 0;
+                    return db.Set<T>().Where(selector).Count() > 0 ? 1 : 0;
                 }
             }
             catch (Exception ex)
@@ -550,8 +547,7 @@ namespace LSADataAccess
                     {
                         var prop = entity.GetType().GetProperty(member.Name);
                         var value = prop.GetValue(entity, null);
-                        var key = new KeyValuePair<string, object>(member.Name, value);
-                        keys.Add(key);
+                        keys.Add(new KeyValuePair<string, object>(member.Name, value));
                     }
 
                     // The key names the entity set as container name plus set name, matching
